@@ -14,7 +14,7 @@ namespace TMPro
             set
             {
                 shown = value;
-                Engine.Print($"text {gameObject.name}: {value}");
+                Engine.Print($"text {gameObject.Label}: {value}");
             }
         }
     }

@@ -23,7 +23,7 @@ namespace UnityEngine
                 return;
             }
             bools[name] = value;
-            Engine.Print($"{gameObject.name} {name} = {value}");
+            Engine.Print($"{gameObject.Label} {name} = {value}");
             if (value)
             {
                 risen.Add(name);

@@ -144,7 +144,7 @@ namespace UnityEngine
             {
                 if (!obj.destroyed && obj is GameObject go)
                 {
-                    Print("destroyed " + go.name);
+                    Print("destroyed " + go.Label);
                     go.transform.parent?.children.Remove(go.transform);
                 }
                 Remove(obj);

@@ -18,9 +18,9 @@ namespace UnityEngine
         public AudioClip clip;
         public float pitch = 1;
 
-        public void Play() => Engine.Print($"sound {clip?.name} from {gameObject.name}");
+        public void Play() => Engine.Print($"sound {clip?.name} from {gameObject.Label}");
 
-        public void PlayOneShot(AudioClip oneShot) => Engine.Print($"sound {oneShot?.name} from {gameObject.name}");
+        public void PlayOneShot(AudioClip oneShot) => Engine.Print($"sound {oneShot?.name} from {gameObject.Label}");
 
         public void Stop()
         {

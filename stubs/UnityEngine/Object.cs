@@ -12,6 +12,8 @@ namespace UnityEngine
     {
         [field: NonSerialized] public string name { get; set; }
         [NonSerialized] internal bool destroyed;
+        [NonSerialized] internal readonly int instanceId = ++instances;
+        static int instances;
 
         public static bool operator ==(Object a, Object b)
         {
@@ -46,7 +48,7 @@ namespace UnityEngine
             copy.transform.parent = parent;
             copy.transform.position = position;
             copy.transform.rotation = rotation;
-            Engine.Print("instantiated " + copy.name);
+            Engine.Print("instantiated " + copy.Label);
             Engine.Wake(copy);
             return (T)map[original];
         }
@@ -103,6 +105,9 @@ namespace UnityEngine
 
         internal bool InScene => !destroyed && !Root.asset;
 
+        /// <summary>How the output names it: the root with its instance number, then the path.</summary>
+        internal string Label => transform.parent is null ? name + "#" + instanceId : transform.parent.gameObject.Label + "/" + name;
+
         GameObject Root => transform.parent is null ? this : transform.parent.gameObject.Root;
 
         internal void Attach(Component c)
@@ -118,7 +123,10 @@ namespace UnityEngine
                 return;
             }
             activeSelf = value;
-            Engine.Print((value ? "shown " : "hidden ") + name);
+            if (InScene)
+            {
+                Engine.Print((value ? "shown " : "hidden ") + Label);
+            }
             Engine.Wake(this);
         }
 

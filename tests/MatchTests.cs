@@ -1,0 +1,20 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MatchTests : ArenaTest
+{
+    [Fact]
+    public void TwoGamepadsStartAMatchOfTwoPlayersAndTwoAIBots()
+    {
+        Arena.Load(2);
+        Engine.Run(2);
+
+        Assert.Equal(new[] { 1, 2, 3, 4 }, GameManager.instance.activeBots_List.Select(b => b.playerId));
+        Assert.Equal(new[] { true, true, false, false }, GameManager.instance.activeBots_List.Select(b => b.isPlayer));
+        Assert.All(GameManager.instance.activeBots_List, b => Assert.True(b.alive));
+        Assert.Equal(4, GameManager.instance.livingUnits);
+        Assert.All(GameManager.instance.scoreObjects, panel => Assert.True(panel.activeSelf));
+        Assert.DoesNotContain("Exception", output.ToString());
+    }
+}
