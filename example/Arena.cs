@@ -15,7 +15,7 @@ public static class Arena
     public static GameObject floor;
     public static GameObject bombPrefab;
 
-    /// <summary>Unloads the scene, builds the arena with this many gamepads connected, and spawns the bots once the intro is over.</summary>
+    /// <summary>Unloads the scene, builds the arena with this many gamepads connected, whose intro spawns the bots after a second.</summary>
     public static void Load(int gamepads)
     {
         Engine.Unload();
@@ -84,8 +84,18 @@ public static class Arena
         manager.scoreObjects = scorePanels;
         manager.pausMenu = pauseMenu;
 
-        Engine.Step(1f / 60);
-        GameManager.instance.SpawnBots();
+        GameObject intro = new GameObject("Intro");
+        intro.AddComponent<Intro>();
+        intro.AddComponent<Animator>().clips.Add(new AnimationClip(null, 1, false, (1, "IntroOver")));
+    }
+
+    /// <summary>The intro's part: when its clip is over, the match starts.</summary>
+    class Intro : MonoBehaviour
+    {
+        void IntroOver()
+        {
+            GameManager.instance.SpawnBots();
+        }
     }
 
     static GameObject Bot(string name, bool ai, GameObject baby, GameObject glove, GameObject emoji)

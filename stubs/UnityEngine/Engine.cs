@@ -40,6 +40,8 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>One frame: physics, then Start for every behaviour new this frame (also those that
+        /// another Start makes), Update, coroutines, and the animators (also those that another makes).</summary>
         public static void Step(float realSeconds)
         {
             Time.frameCount++;
@@ -47,23 +49,31 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             DestroyDue();
             Physics();
-            List<MonoBehaviour> behaviours = Active<MonoBehaviour>().ToList();
-            foreach (MonoBehaviour m in behaviours.Where(m => !m.started && Runs(m)))
+            List<MonoBehaviour> starting;
+            while ((starting = Active<MonoBehaviour>().Where(m => !m.started && Runs(m)).ToList()).Count > 0)
             {
-                m.started = true;
-                Call(m, "Start");
+                foreach (MonoBehaviour m in starting.Where(Runs))
+                {
+                    m.started = true;
+                    Call(m, "Start");
+                }
             }
-            foreach (MonoBehaviour m in behaviours.Where(m => m.started && Runs(m)))
+            foreach (MonoBehaviour m in Active<MonoBehaviour>().Where(m => m.started).ToList())
             {
-                Call(m, "Update");
+                if (Runs(m))
+                {
+                    Call(m, "Update");
+                }
             }
             foreach (Coroutine c in routines.ToList())
             {
                 c.Resume();
             }
-            foreach (Animator animator in Active<Animator>().Where(a => a.enabled))
+            List<Animator> played = new List<Animator>(), playing;
+            while ((playing = Active<Animator>().Where(a => a.enabled && !played.Contains(a)).ToList()).Count > 0)
             {
-                animator.Play(Time.deltaTime);
+                played.AddRange(playing);
+                playing.ForEach(a => a.Play(Time.deltaTime));
             }
             DestroyDue();
         }
