@@ -7,8 +7,7 @@ public class MatchTests : ArenaTest
     [Fact]
     public void TwoGamepadsStartAMatchOfTwoPlayersAndTwoAIBots()
     {
-        Arena.Load(2);
-        Engine.Run(2);
+        StartMatch(2);
 
         Assert.Equal(new[] { 1, 2, 3, 4 }, GameManager.instance.activeBots_List.Select(b => b.playerId));
         Assert.Equal(new[] { true, true, false, false }, GameManager.instance.activeBots_List.Select(b => b.isPlayer));
