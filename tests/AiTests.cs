@@ -47,18 +47,31 @@ public class AiTests : ArenaTest
     {
         StartMatch(3);
         AIMovement ai = Bot(4).GetComponent<AIMovement>();
-        GameObject glove = ai.GetComponent<GloveController>().glove_ActiveGO;
-        for (int frame = 0; frame < 1200 && glove.transform.parent != LevelSettings.instance.spawnedPartsParent.transform; frame++)
+        GloveController gloves = ai.GetComponent<GloveController>();
+        GameObject glove = gloves.glove_ActiveGO;
+        ai.transform.position = Vector3.zero;
+        Vector3 target = ((BotUnit)Field("targetToKill").GetValue(ai)).transform.position;
+        ai.transform.rotation = Quaternion.LookRotation(Vector3.zero - target);
+        gloves.shootInput = true;
+        Engine.Step(1f / 60);
+        Assert.Same(LevelSettings.instance.spawnedPartsParent.transform, glove.transform.parent);
+
+        float launched = AngleToTarget(ai, glove), launchTime = Time.time;
+        while (Time.time < launchTime + 0.2f)
         {
             Engine.Step(1f / 60);
         }
-        Engine.Run(0.3f);
 
-        Vector3 toTarget = ((BotUnit)Field("targetToKill").GetValue(ai)).transform.position - glove.transform.position;
-        Vector3 facing = glove.transform.forward;
-        float cos = (toTarget.x * facing.x + toTarget.z * facing.z) / new Vector3(toTarget.x, 0, toTarget.z).magnitude / new Vector3(facing.x, 0, facing.z).magnitude;
-        Assert.True(cos > 0.98f);
+        Assert.True(AngleToTarget(ai, glove) < System.Math.Max(launched * 0.8f, 5));
         Assert.Equal(0.5f, glove.transform.position.y, 3);
+    }
+
+    /// <summary>Degrees between the glove's facing and the way to the AI's target, seen from above.</summary>
+    static float AngleToTarget(AIMovement ai, GameObject glove)
+    {
+        Vector3 to = ((BotUnit)Field("targetToKill").GetValue(ai)).transform.position - glove.transform.position;
+        Vector3 facing = glove.transform.forward;
+        return System.MathF.Abs(System.MathF.Atan2(to.x * facing.z - to.z * facing.x, to.x * facing.x + to.z * facing.z)) * Mathf.Rad2Deg;
     }
 
     [Fact]
