@@ -54,8 +54,6 @@ namespace UnityEngine
         internal Numerics.Vector3 N => new Numerics.Vector3(x, y, z);
 
         internal static Vector3 From(Numerics.Vector3 v) => new Vector3(v.X, v.Y, v.Z);
-
-        public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";
     }
 
     public struct Quaternion
