@@ -85,10 +85,10 @@ namespace UnityEngine.Serialization
     /// each reference into the original (also inside lists and arrays) pointed at the copy's counterpart.</summary>
     internal static class Cloner
     {
-        internal static Dictionary<Object, Object> Clone(GameObject original)
+        internal static GameObject Clone(GameObject original)
         {
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-            Copy(original, map);
+            GameObject copy = Copy(original, map);
             foreach (KeyValuePair<Object, Object> pair in map.Where(p => p.Key is Component))
             {
                 for (Type t = pair.Key.GetType(); t != typeof(Object); t = t.BaseType)
@@ -102,7 +102,7 @@ namespace UnityEngine.Serialization
                     }
                 }
             }
-            return map;
+            return copy;
         }
 
         static GameObject Copy(GameObject original, Dictionary<Object, Object> map)

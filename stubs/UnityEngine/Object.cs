@@ -30,27 +30,25 @@ namespace UnityEngine
 
         public override int GetHashCode() => base.GetHashCode();
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
             return Instantiate(original, position, rotation, null);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent)
         {
             if (original == null)
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
-            Dictionary<Object, Object> map = Cloner.Clone(source);
-            GameObject copy = (GameObject)map[source];
-            copy.name = source.name + "(Clone)";
+            GameObject copy = Cloner.Clone(original);
+            copy.name = original.name + "(Clone)";
             copy.transform.parent = parent;
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             Engine.Print("instantiated " + copy.Label);
             Engine.Wake(copy);
-            return (T)map[original];
+            return copy;
         }
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
