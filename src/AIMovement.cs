@@ -140,7 +140,9 @@ public class AIMovement : MonoBehaviour
         Vector3 rnd = Random.insideUnitSphere * detectRadius;
         rnd += transform.position;
 
-        NavMesh.SamplePosition(rnd, out NavMeshHit hit, detectRadius, 1);
+        // With no NavMesh point in reach the current waypoint is kept.
+        if (!NavMesh.SamplePosition(rnd, out NavMeshHit hit, detectRadius, 1))
+            return targetPos;
 
         // Height is flattened to 0 so the steering direction stays horizontal.
         return new Vector3(hit.position.x, 0, hit.position.z);

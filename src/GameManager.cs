@@ -109,6 +109,7 @@ public class GameManager : MonoBehaviour
     public void OpenPausMenu()
     {
         paused = !paused;
+        activeBots_List.RemoveAll(bot => bot == null);
 
         if (paused)
         {
@@ -327,9 +328,9 @@ public class GameManager : MonoBehaviour
             {
                 if (activeBots_List[i] == null)
                 {
-                    // Removing while counting up skips the element that shifts into slot i; it is
-                    // caught on the next pass 0.2 s later.
+                    // Steps back so the element that shifts into slot i is checked too.
                     activeBots_List.RemoveAt(i);
+                    i--;
                 }
             }
 
@@ -405,7 +406,7 @@ public class GameManager : MonoBehaviour
         else
         {
             //Spawn controller.jointCount bots
-            for (int i = 0; i < ReInput.controllers.joystickCount; i++)
+            for (int i = 0; i < ReInput.controllers.joystickCount && i < 4; i++)
             {
                 CreateAndDropBots(i, playerBotPrefab);
             }

@@ -60,7 +60,7 @@ public class botAnimationHandler : MonoBehaviour
             Vector3 upToBias = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f));
             // Mostly upward: 12 up plus up to 1 unit of random offset per axis.
             rb.AddForceAtPosition(Vector3.up * 12f + upToBias, myHead.transform.position, ForceMode.Impulse);
-            Vector3 randomVec3 = new Vector3(Random.Range(-1, 1), Random.Range(-1, 1), Random.Range(-1, 1)) * 3f;
+            Vector3 randomVec3 = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f)) * 3f;
 
             rb.AddTorque(randomVec3, ForceMode.Impulse);
         }

@@ -54,7 +54,7 @@ public class newDash : MonoBehaviour
             }
             else
             {
-                punishTime -= punishSpeed * Time.deltaTime;
+                punishTime = Mathf.Max(punishTime - punishSpeed * Time.deltaTime, 0);
                 // The slowdown starts at one third of normal speed when punishTime is 1 and
                 // returns to normal as it reaches 0.
                 botUnit.movementSpeed = ogSpeed - ((ogSpeed/1.5f) * punishTime);

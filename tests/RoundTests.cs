@@ -119,17 +119,18 @@ public class RoundTests : ArenaTest
     }
 
     [Fact]
-    public void ABotNeverResetIsRemovedAfterSixSeconds()
+    public void BotsNeverResetAreRemovedAfterSixSeconds()
     {
         StartMatch(4);
-        BotUnit stuck = Bot(3);
+        BotUnit stuck = Bot(3), alsoStuck = Bot(4);
         stuck.GetComponentInChildren<Animator>().enabled = false;
+        alsoStuck.GetComponentInChildren<Animator>().enabled = false;
         KillAllBut(1);
         Engine.Run(4);
 
-        Assert.Equal(new[] { stuck }, Bots);
+        Assert.Equal(new[] { stuck, alsoStuck }, Bots);
         Engine.Run(3);
-        Assert.True(stuck == null);
+        Assert.True(stuck == null && alsoStuck == null);
         Assert.Equal(4, Bots.Count);
     }
 

@@ -168,11 +168,11 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 go.components.ForEach(c => c.destroyed = true);
-                go.transform.children.ForEach(child => Remove(child.gameObject));
+                go.transform.children.ForEach(child => Remove(child.go));
             }
             else if (obj is Component c)
             {
-                c.gameObject.components.Remove(c);
+                c.go.components.Remove(c);
             }
         }
 

@@ -132,6 +132,8 @@ namespace UnityEngine
 
         public static float Clamp(float value, float min, float max) => Math.Max(min, Math.Min(max, value));
 
+        public static float Max(float a, float b) => Math.Max(a, b);
+
         public static int RoundToInt(float f) => (int)Math.Round(f);
     }
 

@@ -189,7 +189,8 @@ namespace UnityEngine
     public class Component : Object
     {
         [NonSerialized] internal GameObject go;
-        public GameObject gameObject => go;
+        /// <summary>Throws once the component is destroyed, as the engine does.</summary>
+        public GameObject gameObject => destroyed ? throw new NullReferenceException("The " + GetType().Name + " has been destroyed but is still being accessed.") : go;
         public Transform transform => go.transform;
         public T GetComponent<T>() => go.GetComponent<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
