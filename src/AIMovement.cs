@@ -110,7 +110,7 @@ public class AIMovement : MonoBehaviour
             targetToKill = GameManager.instance.GetRandomPlayer(botUnit);
         }
 
-        gloveSteering = (targetToKill.gameObject.transform.position - gloveControl.glove_ActiveGO.transform.position);
+        gloveSteering = targetToKill.gameObject.transform.position - gloveControl.glove_ActiveGO.transform.position;
         
 
         gloveControl.rotationInput = gloveSteering.normalized;        

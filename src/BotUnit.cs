@@ -29,7 +29,7 @@ public class BotUnit : MonoBehaviour
     /// <summary>
     /// Used as a layer index, not a bit mask, when assigned to gameObject.layer in Kill.
     /// </summary>
-    LayerMask usedGloveLayerMask = (LayerMask)8;
+    LayerMask usedGloveLayerMask = 8;
 
     /// <summary>
     /// reference to the level settings instance for the bounds

@@ -78,7 +78,7 @@ public class GloveController : MonoBehaviour
         if (glove_weaponSlot != null)
         {
             // Parenting to the slot keeps the glove following the bot until it is fired.
-            glove_ActiveGO = Instantiate(glove_Prefab, glove_weaponSlot.position, glove_weaponSlot.transform.rotation, glove_weaponSlot);
+            glove_ActiveGO = Instantiate(glove_Prefab, glove_weaponSlot.position, glove_weaponSlot.rotation, glove_weaponSlot);
         }
 
         // playerId minus one picks this player's glove texture and trail colour.
@@ -143,7 +143,7 @@ public class GloveController : MonoBehaviour
 
         // A flight ends when its timer drops to 0.1 s or below; with the default 1.5 s that is
         // about 1.4 s of flight.
-        if ((glove_FlyDuration_Timer <= .1f && gloveState == EnumHandler.GloveState.IsFlying))
+        if (glove_FlyDuration_Timer <= .1f && gloveState == EnumHandler.GloveState.IsFlying)
         {
             gloveState = EnumHandler.GloveState.NoGlove;
             GloveHitSomething();
@@ -228,7 +228,7 @@ public class GloveController : MonoBehaviour
             glove_ActiveGO.layer = usedGloveLayerMask.value;
             for (int i = 0; i < glove_ActiveGO.transform.childCount; i++)
             {
-                glove_ActiveGO.transform.GetChild(i).transform.gameObject.layer = LayerMask.NameToLayer("Used_Gloves");
+                glove_ActiveGO.transform.GetChild(i).gameObject.layer = LayerMask.NameToLayer("Used_Gloves");
             }
 
             glove_ActiveGO.GetComponentInChildren<MeshCollider>().enabled = true;

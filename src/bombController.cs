@@ -21,6 +21,6 @@ public class bombController : MonoBehaviour
     {
         // Impulse changes velocity at once: 400 along the glove's facing, divided by the bomb's
         // mass.
-        rb.AddForce((_gloveGO.transform.forward) * 400, ForceMode.Impulse);
+        rb.AddForce(_gloveGO.transform.forward * 400, ForceMode.Impulse);
     }
 }

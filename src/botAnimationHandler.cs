@@ -37,20 +37,20 @@ public class botAnimationHandler : MonoBehaviour
     {
         aud.PlayOneShot(sndDie);
         // Pitch is re-rolled on each call within 0.9 to 1.1 so repeated sounds vary.
-        aud.pitch = UnityEngine.Random.Range(0.9f, 1.1f);
+        aud.pitch = Random.Range(0.9f, 1.1f);
         crew.GetComponent<crewHandler>().cheer(12);
     }
     public void walk()
     {
         aud.PlayOneShot(sndWalk);
-        aud.pitch = UnityEngine.Random.Range(0.9f, 1.1f);
+        aud.pitch = Random.Range(0.9f, 1.1f);
         Instantiate(walkSmoke, transform.position, Quaternion.identity);
     }
     public void DetachHead()
     {
         headSmoke.SetActive(true);
         // Reparented so the head outlives Reset destroying the bot root.
-        myHead.gameObject.transform.parent = LevelSettings.instance.spawnedPartsParent.transform;
+        myHead.transform.parent = LevelSettings.instance.spawnedPartsParent.transform;
         // The Rigidbody check means the launch impulse is applied only the first time.
         if (myHead.GetComponent<Rigidbody>() == null)
         {
