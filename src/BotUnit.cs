@@ -213,9 +213,8 @@ public class BotUnit : MonoBehaviour
         tempBot.GetComponent<BotUnit>().playerId = playerId;
         tempBot.GetComponent<BotBoy>().daddy = GetComponent<BotUnit>();
 
-        List<Renderer> renderers = new List<Renderer>();
         // Reading BotMaterials also schedules the holder's removal.
-        renderers = tempBot.GetComponent<BotMaterialHolder>().BotMaterials;
+        List<Renderer> renderers = tempBot.GetComponent<BotMaterialHolder>().BotMaterials;
         foreach (Renderer rend in renderers)
         {
             // Index is playerId - 1, the same 1-based rule as the rings.

@@ -388,7 +388,6 @@ public class GameManager : MonoBehaviour
     {
         if (spawnBots)
         {
-            int difference = ReInput.controllers.joystickCount - 4;
             //Spawn 4 bots
             for (int i = 0; i < 4; i++)
             {

@@ -68,8 +68,7 @@ public class GloveController : MonoBehaviour
 
     private void RandomizePitchAndPlay(AudioSource _sound)
     {
-        float newPitch = Random.Range(.6f, 1.5f);
-        _sound.pitch = newPitch;
+        _sound.pitch = Random.Range(.6f, 1.5f);
         _sound.Play();
     }
 
