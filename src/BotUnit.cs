@@ -105,10 +105,10 @@ public class BotUnit : MonoBehaviour
         }
 
         //keep the unit within the level bounds
-        float boundsX = Mathf.Clamp(transform.position.x, -lvlSettings.boundsX, lvlSettings.boundsX);
-        float boundsZ = Mathf.Clamp(transform.position.z, -lvlSettings.boundsZ, lvlSettings.boundsZ);
+        float boundedX = Mathf.Clamp(transform.position.x, -lvlSettings.boundsX, lvlSettings.boundsX);
+        float boundedZ = Mathf.Clamp(transform.position.z, -lvlSettings.boundsZ, lvlSettings.boundsZ);
         // Only X and Z are clamped to plus or minus the bounds. Height is left untouched.
-        transform.position = new Vector3(boundsX, transform.position.y, boundsZ);
+        transform.position = new Vector3(boundedX, transform.position.y, boundedZ);
     }
 
     //when a bot is enabled, make it alive and not have its die state, since it could've been deactivated while dying

@@ -430,9 +430,9 @@ public class GameManager : MonoBehaviour
         GameObject bot = Instantiate(_prefabToSpawn, spawnPoints[_index].position, spawnPoints[_index].rotation);
 
         BotUnit botUnitScript = bot.GetComponent<BotUnit>();
-        List<Renderer> botMaterialHolder = bot.GetComponentInChildren<BotMaterialHolder>().BotMaterials;
+        List<Renderer> botRenderers = bot.GetComponentInChildren<BotMaterialHolder>().BotMaterials;
 
-        foreach (var rendererComp in botMaterialHolder)
+        foreach (var rendererComp in botRenderers)
         {
             rendererComp.material.mainTexture = botTextures[_index];
         }

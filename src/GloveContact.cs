@@ -55,12 +55,12 @@ public class GloveContact : MonoBehaviour
         }
     }
 
-    private void GloveHitBot(ref Collision _otherGO)
+    private void GloveHitBot(ref Collision _other)
     {
         OnHitEffects();
 
         Instantiate(gloveVSBotParticle, gameObject.transform.position, Quaternion.identity);
-        _otherGO.gameObject.GetComponentInParent<BotUnit>().Kill();
+        _other.gameObject.GetComponentInParent<BotUnit>().Kill();
         Destroy(GetComponent<GloveContact>());
         Destroy(GetComponent<RotateObject>());
     }

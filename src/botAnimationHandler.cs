@@ -102,8 +102,8 @@ public class botAnimationHandler : MonoBehaviour
     public void Reset()
     {
         // The bot has to be in the active list. It is removed before its root object is destroyed.
-        List<BotUnit> botie = GameManager.instance.activeBots_List;
-        botie.RemoveAt(botie.IndexOf(botUnitScript));
+        List<BotUnit> activeBots = GameManager.instance.activeBots_List;
+        activeBots.RemoveAt(activeBots.IndexOf(botUnitScript));
         Destroy(transform.parent.gameObject);
     }
 
